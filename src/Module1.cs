@@ -332,6 +332,7 @@ internal unsafe partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern uint axs(locale.facet** p0, locale* p1);
 
+	[DllImport("libgsl.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void gsl_fft_halfcomplex_wavetable_free(gsl_fft_halfcomplex_wavetable* p0);
@@ -346,6 +347,7 @@ internal unsafe partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern tm* _localtime64(long* p0);
 
+	[DllImport("libgsl.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern gsl_fft_real_workspace* gsl_fft_real_workspace_alloc(uint p0);
@@ -360,6 +362,7 @@ internal unsafe partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern int memcpy_s(void* p0, uint p1, void* p2, uint p3);
 
+	[DllImport("libgsl.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern int gsl_fft_real_transform(double* p0, uint p1, uint p2, gsl_fft_real_wavetable* p3, gsl_fft_real_workspace* p4);
@@ -389,6 +392,7 @@ internal unsafe partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern int fgetc(_iobuf* p0);
 
+	[DllImport("libgsl.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern gsl_fft_halfcomplex_wavetable* gsl_fft_halfcomplex_wavetable_alloc(uint p0);
@@ -413,6 +417,7 @@ internal unsafe partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern int ungetc(int p0, _iobuf* p1);
 
+	[DllImport("libgsl.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void gsl_fft_real_wavetable_free(gsl_fft_real_wavetable* p0);
@@ -427,6 +432,7 @@ internal unsafe partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void* axt(uint p0);
 
+	[DllImport("libgsl.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern gsl_fft_real_wavetable* gsl_fft_real_wavetable_alloc(uint p0);
@@ -466,10 +472,12 @@ internal unsafe partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern int fputc(int p0, _iobuf* p1);
 
+	[DllImport("libgsl.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern void gsl_fft_real_workspace_free(gsl_fft_real_workspace* p0);
 
+	[DllImport("libgsl.dll")]
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	internal static extern int gsl_fft_halfcomplex_inverse(double* p0, uint p1, uint p2, gsl_fft_halfcomplex_wavetable* p3, gsl_fft_real_workspace* p4);
@@ -2330,7 +2338,7 @@ internal unsafe partial class Module1
 
 	internal unsafe static CharString* AssignString(CharString* self, CharString* _Right)
 	{
-		return AssignString(self, _Right, 0u, uint.MaxValue);
+		return Assign(self, _Right, 0u, uint.MaxValue);
 	}
 
 	internal unsafe static CharString* AssignString(CharString* self, sbyte* _Ptr)
@@ -2350,7 +2358,7 @@ internal unsafe partial class Module1
 			while (*ptr != 0);
 			length = (uint)(ptr - _Ptr);
 		}
-		return AssignString(self, _Ptr, length);
+		return Assign(self, _Ptr, length);
 	}
 
 	internal unsafe static void DestroyWideString(WideString* self)
@@ -2464,7 +2472,7 @@ internal unsafe partial class Module1
 
 	internal unsafe static CharString* AssignOperator(CharString* self, CharString* _Right)
 	{
-		return AssignString(self, _Right, 0u, uint.MaxValue);
+		return Assign(self, _Right, 0u, uint.MaxValue);
 	}
 
 	internal unsafe static CharAllocator* GetStringAllocator(CharString* self, CharAllocator* result)
@@ -2777,7 +2785,7 @@ internal unsafe partial class Module1
 			while (*ptr != 0);
 			length = (uint)(ptr - _Ptr);
 		}
-		return AssignString(self, _Ptr, length);
+		return Assign(self, _Ptr, length);
 	}
 
 	internal unsafe static CharString* Insert(CharString* self, uint _Off, CharString* _Right)

@@ -7,6 +7,8 @@ namespace Combine_Segy
 		/// </summary>
 		private System.ComponentModel.IContainer components;
 
+		internal System.Windows.Forms.Label helpLabel;
+
         public helpbox()
         {
             bool initialized = false;
@@ -66,6 +68,11 @@ namespace Combine_Segy
         private void InitializeComponent()
         {
 			this.components = new System.ComponentModel.Container();
+			this.helpLabel = new System.Windows.Forms.Label();
+			this.helpLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.helpLabel.Padding = new System.Windows.Forms.Padding(8);
+			this.helpLabel.Text = "Add... puts SEG-Y files in the input list; Remove takes out the selected one. Save as... names the output file.\n\nCombine writes the first input's file header, then every trace of every input in list order, numbered from 1. Tick Band-pass to filter each trace between the low and high frequency (Hz) with a taper at each edge, and Scale by to multiply its samples.\n\nSelecting an input shows its parameters and statistics.\n\nCoordinates: latitude and longitude give the UTM or UPS position; azimuth and distance give the end point of the geodesic.";
+			this.Controls.Add(this.helpLabel);
 			this.Size = new System.Drawing.Size(300, 300);
 			this.Text = "helpbox";
 			this.Padding = new System.Windows.Forms.Padding(0);
