@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using System.Runtime.Serialization;
 
 // The module start and exit support that Module1's start members use.
 namespace CrtImplementationDetails
@@ -27,7 +26,6 @@ namespace CrtImplementationDetails
 	{
 	}
 
-	[Serializable]
 	internal class ModuleLoadException : Exception
 	{
 		public ModuleLoadException(string message)
@@ -39,18 +37,12 @@ namespace CrtImplementationDetails
 			: base(message, innerException)
 		{
 		}
-
-		protected ModuleLoadException(SerializationInfo info, StreamingContext context)
-			: base(info, context)
-		{
-		}
 	}
 
 	/// <summary>
 	/// Carries the exception that stopped the load as InnerException and the one raised while
 	/// cleaning up after it as NestedException.
 	/// </summary>
-	[Serializable]
 	internal class ModuleLoadExceptionHandlerException : ModuleLoadException
 	{
 		public ModuleLoadExceptionHandlerException(string message, Exception innerException, Exception nestedException)
