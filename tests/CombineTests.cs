@@ -4,8 +4,13 @@ using System.IO;
 using Combine_Segy;
 using Xunit;
 
-public class CombineTests
+public class CombineTests : IDisposable
 {
+	public void Dispose()
+	{
+		SegyFiles.DeleteAll();
+	}
+
 	private static string Combine(Form1 form, string output, params string[] inputs)
 	{
 		form.inputList.Items.AddRange(inputs);

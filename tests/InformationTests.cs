@@ -5,8 +5,13 @@ using System.Text.RegularExpressions;
 using Combine_Segy;
 using Xunit;
 
-public unsafe class InformationTests
+public unsafe class InformationTests : IDisposable
 {
+	public void Dispose()
+	{
+		SegyFiles.DeleteAll();
+	}
+
 	private static double Value(string text, string name)
 	{
 		Match match = Regex.Match(text, name + @": (\S+)");
@@ -34,6 +39,10 @@ public unsafe class InformationTests
 			Assert.Equal(5.0, Value(text, "Maximum"));
 			Assert.Equal(2.0, Value(text, "Mean"));
 			Assert.Equal(Math.Sqrt(3.5), Value(text, "Standard deviation"), 9);
+			string output = SegyFiles.TempPath();
+			form.outputBox.Text = output;
+			form.combineButton_Click(null, EventArgs.Empty);
+			Assert.Equal("Wrote 2 traces to " + output + ".", form.statusLabel.Text);
 		}
 	}
 

@@ -13,9 +13,22 @@ using Xunit;
 /// </summary>
 internal static class SegyFiles
 {
+	private static readonly List<string> Made = new List<string>();
+
 	internal static string TempPath()
 	{
-		return Path.Combine(Path.GetTempPath(), "segy-test-" + Guid.NewGuid().ToString("N") + ".sgy");
+		string path = Path.Combine(Path.GetTempPath(), "segy-test-" + Guid.NewGuid().ToString("N") + ".sgy");
+		Made.Add(path);
+		return path;
+	}
+
+	internal static void DeleteAll()
+	{
+		foreach (string path in Made)
+		{
+			File.Delete(path);
+		}
+		Made.Clear();
 	}
 
 	internal static string Write(bool bigEndian, short format, short intervalMicroseconds, params float[][] traces)
