@@ -143,42 +143,34 @@ internal unsafe partial class Module1
 		awh(stream, -(long)bytes, 1);
 		float* values = (float*)(uint)(*(int*)((long)segy + 24L));
 		awz(stream, (sbyte*)values, bytes);
-		bool swap = *(sbyte*)((long)self + 212L) != 0;
+		if (*(sbyte*)((long)self + 212L) != 0)
+		{
+			if (*(int*)((long)self + 216L) == 2)
+			{
+				SwapArray((short*)values, samples);
+			}
+			else
+			{
+				SwapArray((int*)values, samples);
+			}
+		}
 		switch (GetDataFormatCode((CSegyFile*)self))
 		{
 		case 1:
-			if (swap)
-			{
-				SwapArray((int*)values, samples);
-			}
 			ibm2ieee(values, values, samples);
 			break;
 		case 2:
-			if (swap)
-			{
-				SwapArray((int*)values, samples);
-			}
 			for (int i = 0; i < samples; i++)
 			{
 				values[i] = ((int*)values)[i];
 			}
 			break;
 		case 3:
-			if (swap)
-			{
-				SwapArray((short*)values, samples);
-			}
 			// Each float lies at or after its int16, so widening from the end reads every value
 			// before it is overwritten.
 			for (int i = samples - 1; i >= 0; i--)
 			{
 				values[i] = ((short*)values)[i];
-			}
-			break;
-		default:
-			if (swap)
-			{
-				SwapArray(values, samples);
 			}
 			break;
 		}
@@ -317,16 +309,15 @@ internal unsafe partial class Module1
 		SetDataFormatCode((CSegyFile*)self, GetDataFormatCode((CSegyFile*)source));
 		*(short*)((long)self + 452L) = GetSamplesPerTrace((CSegyFile*)source);
 		*(int*)((long)self + 220L) = *(int*)((long)source + 220L);
-		OutputStream* stream = (OutputStream*)((long)self + 256L);
-		if (*(sbyte*)((long)self + 212L) != 0)
+		bool swap = *(sbyte*)((long)self + 212L) != 0;
+		if (swap)
 		{
-			WriteTextualHeader((CSegyFile*)self);
-			awy(stream, header, 3600L);
 			WriteTextualHeader((CSegyFile*)self);
 		}
-		else
+		awy((OutputStream*)((long)self + 256L), header, 3600L);
+		if (swap)
 		{
-			awy(stream, header, 3600L);
+			WriteTextualHeader((CSegyFile*)self);
 		}
 	}
 
