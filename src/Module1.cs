@@ -1669,7 +1669,7 @@ internal unsafe partial class Module1
 	/// Converts the 240-byte trace header at +8 between byte orders in place, so calling it twice
 	/// restores the original. Each run treats one span as fields of a single width: 32-bit at bytes
 	/// 0-27, 16-bit at 28-35, 32-bit at 36-67, 16-bit at 68-71, 32-bit at 72-87, 16-bit at 88-179
-	/// and 32-bit at 182-193. Bytes outside these spans are left as they are, and changing any
+	/// and 32-bit at 180-191. Bytes outside these spans are left as they are, and changing any
 	/// count or offset shifts every later field.
 	/// </summary>
 	internal unsafe static void SwapHeaderBytes(CSegyTrace* self)
@@ -1680,7 +1680,7 @@ internal unsafe partial class Module1
 		SwapArray((short*)(*(int*)((long)self + 8L) + 68L), 2);
 		SwapArray((int*)(*(int*)((long)self + 8L) + 72L), 4);
 		SwapArray((short*)(*(int*)((long)self + 8L) + 88L), 46);
-		SwapArray((int*)(*(int*)((long)self + 8L) + 182L), 3);
+		SwapArray((int*)(*(int*)((long)self + 8L) + 180L), 3);
 	}
 
 	/// <summary>
@@ -4002,7 +4002,7 @@ internal unsafe partial class Module1
 						{
 							// If the larger request fails, a smaller increase is tried before
 							// giving up.
-							IntPtr block = Marshal.ReAllocHGlobal(new IntPtr(begin), new IntPtr(*(int*)__pexit_list_size * 4 + 8));
+							IntPtr block = Marshal.ReAllocHGlobal(new IntPtr(begin), new IntPtr(*(int*)__pexit_list_size * 4 + 16));
 							end = (delegate*<void>*)((byte*)block.ToPointer() + ((byte*)end - (byte*)begin));
 							begin = (delegate*<void>*)block.ToPointer();
 							*(int*)__pexit_list_size = *(int*)__pexit_list_size + 4;

@@ -38,6 +38,9 @@ public class CombineTests : IDisposable
 		Assert.Equal(new[] { -0.125f, 3f, 7f, -8f }, traces[1]);
 		Assert.Equal(new[] { 1f, -2f, 300f, -32768f }, traces[2]);
 		Assert.Equal(new[] { -1f, 0f, 1f, 2f }, traces[4]);
+		// The second input is little-endian: its first trace's X coordinate (bytes 181-184) is
+		// turned big-endian with the rest of the header.
+		Assert.Equal(new byte[] { 0, 0, 0, 100 }, new ArraySegment<byte>(File.ReadAllBytes(output), 3600 + 2 * 256 + 180, 4));
 	}
 
 	/// <summary>

@@ -34,7 +34,7 @@ public unsafe class ConversionTests
 		Module1.SwapHeaderBytes(trace);
 		Assert.Equal(0x00010203, *(int*)header);
 		Assert.Equal(0x7273, *(short*)(header + 114));
-		Assert.Equal(180, header[180]);
+		Assert.Equal(183, header[180]);
 		Module1.SwapHeaderBytes(trace);
 		for (int i = 0; i < 240; i++)
 		{

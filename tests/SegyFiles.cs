@@ -9,7 +9,7 @@ using Xunit;
 /// Writes and reads small SEG-Y files for the tests, independently of the program: a 3200-byte
 /// text header, the 400-byte binary header (interval at 3216, samples per trace at 3220, format
 /// at 3224), then each trace's 240-byte header (sequence number at 0, samples at 114, interval
-/// at 116) and samples.
+/// at 116, X coordinate at 180, here the same as the sequence number) and samples.
 /// </summary>
 internal static class SegyFiles
 {
@@ -49,6 +49,7 @@ internal static class SegyFiles
 			Array.Copy(Order(BitConverter.GetBytes(100 + t), bigEndian), 0, header, 0, 4);
 			Array.Copy(Order(BitConverter.GetBytes((short)samples), bigEndian), 0, header, 114, 2);
 			Array.Copy(Order(BitConverter.GetBytes(intervalMicroseconds), bigEndian), 0, header, 116, 2);
+			Array.Copy(Order(BitConverter.GetBytes(100 + t), bigEndian), 0, header, 180, 4);
 			bytes.AddRange(header);
 			foreach (float value in traces[t])
 			{
