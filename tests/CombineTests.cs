@@ -32,7 +32,7 @@ public class CombineTests : IDisposable
 		List<int> sequence;
 		List<float[]> traces;
 		byte[] header = SegyFiles.Read(output, true, 1, out sequence, out traces);
-		Assert.Equal(File.ReadAllBytes(first).AsSpanPrefix(3600), header);
+		Assert.Equal(SegyFiles.Slice(File.ReadAllBytes(first), 0, 3600), header);
 		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, sequence);
 		Assert.Equal(new[] { 1.5f, -2.25f, 0f, 100f }, traces[0]);
 		Assert.Equal(new[] { -0.125f, 3f, 7f, -8f }, traces[1]);
@@ -40,7 +40,7 @@ public class CombineTests : IDisposable
 		Assert.Equal(new[] { -1f, 0f, 1f, 2f }, traces[4]);
 		// The second input is little-endian: its first trace's X coordinate (bytes 181-184) is
 		// turned big-endian with the rest of the header.
-		Assert.Equal(new byte[] { 0, 0, 0, 100 }, new ArraySegment<byte>(File.ReadAllBytes(output), 3600 + 2 * 256 + 180, 4));
+		Assert.Equal(new byte[] { 0, 0, 0, 100 }, SegyFiles.Slice(File.ReadAllBytes(output), 3600 + 2 * 256 + 180, 4));
 	}
 
 	/// <summary>
@@ -114,15 +114,5 @@ public class CombineTests : IDisposable
 			Assert.Equal("Scale factor is not a number: 'two'.", Combine(form, output, four));
 		}
 		Assert.False(File.Exists(output));
-	}
-}
-
-internal static class ByteArrays
-{
-	internal static byte[] AsSpanPrefix(this byte[] bytes, int count)
-	{
-		byte[] prefix = new byte[count];
-		Array.Copy(bytes, prefix, count);
-		return prefix;
 	}
 }

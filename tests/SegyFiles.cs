@@ -91,7 +91,7 @@ internal static class SegyFiles
 		}
 	}
 
-	private static byte[] Slice(byte[] bytes, int offset, int count)
+	internal static byte[] Slice(byte[] bytes, int offset, int count)
 	{
 		byte[] slice = new byte[count];
 		Array.Copy(bytes, offset, slice, 0, count);
