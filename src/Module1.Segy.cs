@@ -277,7 +277,7 @@ internal unsafe partial class Module1
 		*(sbyte*)((long)self + 212L) = (sbyte)((code < 1 || code > 16) ? 1 : 0);
 		if (*(sbyte*)((long)self + 212L) != 0)
 		{
-			WriteTextualHeader((CSegyFile*)self);
+			SwapBinaryHeader((CSegyFile*)self);
 		}
 		SetDataFormatCode((CSegyFile*)self, *(short*)(header + 3224));
 		short samples = *(short*)(header + 3220);
@@ -312,12 +312,12 @@ internal unsafe partial class Module1
 		bool swap = *(sbyte*)((long)self + 212L) != 0;
 		if (swap)
 		{
-			WriteTextualHeader((CSegyFile*)self);
+			SwapBinaryHeader((CSegyFile*)self);
 		}
 		awy((OutputStream*)((long)self + 256L), header, 3600L);
 		if (swap)
 		{
-			WriteTextualHeader((CSegyFile*)self);
+			SwapBinaryHeader((CSegyFile*)self);
 		}
 	}
 

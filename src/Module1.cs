@@ -1527,7 +1527,7 @@ internal unsafe partial class Module1
 	/// Zeroes the filtered-buffer pointer, the field at +88 and the three FFT table pointers
 	/// without freeing what they point to.
 	/// </summary>
-	internal unsafe static void ResetHeaderFields(CSegyTrace* self)
+	internal unsafe static void ResetFilterFields(CSegyTrace* self)
 	{
 		*(int*)((long)self + 84L) = 0;
 		*(int*)((long)self + 88L) = 0;
@@ -1541,7 +1541,7 @@ internal unsafe partial class Module1
 	/// releasing anything, so whatever they held must already be released. The filter flag at +56
 	/// and the option at +28 are reset too.
 	/// </summary>
-	internal unsafe static void ClearTraceHeader(CSegyTrace* self)
+	internal unsafe static void ClearTrace(CSegyTrace* self)
 	{
 		*(sbyte*)((long)self + 68L) = 0;
 		*(int*)((long)self + 64L) = 0;
@@ -1723,7 +1723,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// DesignFilter runs at once, so the three frequencies must be stored first. The high frequency
 	/// lives at +32 and the low at +40, the reverse of the parameter order. The byte at +56 marks a
-	/// band as set, and ClearTraceHeader clears it.
+	/// band as set, and ClearTrace clears it.
 	/// </summary>
 	internal unsafe static void SetFilterBand(CSegyTrace* self, double low_frequency, double high_frequency, double taper_frequency)
 	{
@@ -1819,11 +1819,11 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Only swaps byte order in place and writes nothing. It covers the 400 bytes that follow the
+	/// Swaps the binary file header's byte order in place. It covers the 400 bytes that follow the
 	/// 3200-byte text block in the header buffer at +208: three 32-bit fields at 3200-3211, then
 	/// 194 16-bit fields up to byte 3600, which is where SeekTrace places trace 0.
 	/// </summary>
-	internal unsafe static void WriteTextualHeader(CSegyFile* self)
+	internal unsafe static void SwapBinaryHeader(CSegyFile* self)
 	{
 		SwapArray((int*)(*(int*)((long)self + 208L) + 3200L), 3);
 		SwapArray((short*)(*(int*)((long)self + 208L) + 3212L), 194);
@@ -1897,7 +1897,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsAtEnd(CSegyFileIn* self)
+	internal unsafe static bool IsOpen(CSegyFileIn* self)
 	{
 		return *(int*)((long)self + 360L) != 0;
 	}
