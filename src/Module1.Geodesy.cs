@@ -78,8 +78,8 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void ForwardTransverseMercator(TransverseMercator* self, double lon0, double lat, double lon, double* x, double* y)
 	{
-		double lambda = AngleNormalize(lon - lon0) * 0.017453292519943295;
-		double tau = TanWithOverflow(lat * 0.017453292519943295);
+		double lambda = AngleNormalize(lon - lon0) * DegreesToRadians();
+		double tau = TanWithOverflow(lat * DegreesToRadians());
 		double secant = Hypot(1.0, tau);
 		double sigma = Math.Sinh(ComputeIsometricTerm(self, tau / secant));
 		double taup = Hypot(1.0, sigma) * tau - sigma * secant;

@@ -96,14 +96,14 @@ internal unsafe partial class Module1
 	{
 		InitializeDefaultAppDomain(self);
 		SetGcHandleTarget((ManagedStringRoot*)self, "The C++ module failed to load while running its static initializers.\n");
-		GeodesicTol0 = 2.2204460492503131E-16;
+		GeodesicTol0 = DoubleEpsilon();
 		InitializeTransverseMercatorTolerance();
 		InitializeGeodesicTiny();
 		InitializeGeodesicTol1();
 		InitializeGeodesicTol2();
 		InitializeGeodesicXThreshold();
 		InitializeStereographicTolerance();
-		TanOverflow = 1.0 / (2.2204460492503131E-16 * 2.2204460492503131E-16);
+		TanOverflow = 1.0 / (DoubleEpsilon() * DoubleEpsilon());
 		InitializeUninitializer(self);
 		UnloadRegistered = 1;
 	}

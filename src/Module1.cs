@@ -3000,7 +3000,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void InitializeTransverseMercatorTolerance()
 	{
-		TransverseMercatorTolerance = Math.Sqrt(2.2204460492503131E-16) * 0.1;
+		TransverseMercatorTolerance = Math.Sqrt(DoubleEpsilon()) * 0.1;
 	}
 
 	/// <summary>
@@ -3102,7 +3102,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void InitializeGeodesicTiny()
 	{
-		GeodesicTiny = Math.Sqrt(2.2250738585072014E-308);
+		GeodesicTiny = Math.Sqrt(DoubleMin());
 	}
 
 	/// <summary>
@@ -3115,7 +3115,7 @@ internal unsafe partial class Module1
 
 	internal static void InitializeGeodesicTol2()
 	{
-		GeodesicTol2 = Math.Sqrt(2.2204460492503131E-16);
+		GeodesicTol2 = Math.Sqrt(DoubleEpsilon());
 	}
 
 	/// <summary>
@@ -3198,12 +3198,12 @@ internal unsafe partial class Module1
 		*(double*)self = lat1;
 		*(double*)((long)self + 8L) = lon;
 		*(double*)((long)self + 16L) = azi1;
-		double alp1 = azi1 * 0.017453292519943295;
+		double alp1 = azi1 * DegreesToRadians();
 		// Exact zeros at -180 and 90 degrees replace the small residues Math.Sin and Math.Cos
 		// leave there, which would tilt lines heading due south or due east.
 		double salp1 = (azi1 == -180.0) ? 0.0 : Math.Sin(alp1);
 		double calp1 = (azi1 == 90.0) ? 0.0 : Math.Cos(alp1);
-		double phi = lat1 * 0.017453292519943295;
+		double phi = lat1 * DegreesToRadians();
 		double sbet1 = Math.Sin(phi) * *(double*)((long)self + 48L);
 		// At a pole, the cosine is replaced by GeodesicTiny so the azimuth still defines a
 		// direction.
@@ -3270,7 +3270,7 @@ internal unsafe partial class Module1
 		double csig12;
 		if (arcmode)
 		{
-			sig12 = s12 * 0.017453292519943295;
+			sig12 = s12 * DegreesToRadians();
 			// The sine is forced to 0 at whole multiples of 180 degrees and the cosine to 0 at odd
 			// multiples of 90. The absolute value treats negative arcs the same way.
 			double remainder = Math.Abs(s12);
@@ -3313,10 +3313,10 @@ internal unsafe partial class Module1
 		// series. Below, it is reduced to within half a turn before the start longitude is added,
 		// so 370 becomes 10. The azimuth is subtracted from 0.0 so that a zero comes out as +0,
 		// not -0.
-		double lon12 = ((ClenshawSum(ssig2, csig2, (double*)((long)self + 296L), 4) - *(double*)((long)self + 168L) + sig12) * *(double*)((long)self + 144L) + omg12) / 0.017453292519943295;
-		*lat2 = Math.Atan2(sbet2, *(double*)((long)self + 48L) * cbet2) / 0.017453292519943295;
+		double lon12 = ((ClenshawSum(ssig2, csig2, (double*)((long)self + 296L), 4) - *(double*)((long)self + 168L) + sig12) * *(double*)((long)self + 144L) + omg12) / DegreesToRadians();
+		*lat2 = Math.Atan2(sbet2, *(double*)((long)self + 48L) * cbet2) / DegreesToRadians();
 		*lon2 = AngleNormalize(lon12 - Math.Floor(lon12 / 360.0 + 0.5) * 360.0 + *(double*)((long)self + 8L));
-		*azi2 = 0.0 - Math.Atan2(-salp0, calp2) / 0.017453292519943295;
+		*azi2 = 0.0 - Math.Atan2(-salp0, calp2) / DegreesToRadians();
 		double ab1 = (sum1 - *(double*)((long)self + 152L)) * (*(double*)((long)self + 128L) + 1.0);
 		double a2m1 = *(double*)((long)self + 136L);
 		double ab2 = (ClenshawSum(ssig2, csig2, (double*)((long)self + 256L), 5) - *(double*)((long)self + 160L)) * (a2m1 + 1.0);
@@ -3329,7 +3329,7 @@ internal unsafe partial class Module1
 		}
 		else
 		{
-			result = sig12 / 0.017453292519943295;
+			result = sig12 / DegreesToRadians();
 		}
 		return result;
 	}
@@ -3485,7 +3485,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void InitializeStereographicTolerance()
 	{
-		StereographicTolerance = Math.Sqrt(2.2204460492503131E-16) * 0.1;
+		StereographicTolerance = Math.Sqrt(DoubleEpsilon()) * 0.1;
 	}
 
 	/// <summary>
@@ -3496,18 +3496,18 @@ internal unsafe partial class Module1
 	internal unsafe static void ForwardStereographic(PolarStereographic* self, [MarshalAs(UnmanagedType.U1)] bool northp, double lat, double lon, double* x, double* y, double* gamma, double* k)
 	{
 		double signedLat = northp ? lat : (-lat);
-		double colatitude = (90.0 - signedLat) * 0.017453292519943295;
+		double colatitude = (90.0 - signedLat) * DegreesToRadians();
 		double cosColatitude = Math.Cos(colatitude);
 		double tau = Math.Exp(ComputeIsometricTerm(self, cosColatitude)) * (Math.Tan(colatitude * 0.5) * 2.0);
 		double scale = Math.Sin(colatitude) / Math.Sqrt(1.0 - cosColatitude * cosColatitude * *(double*)((long)self + 24L));
 		double k0 = *(double*)((long)self + 56L);
 		double a = *(double*)self;
 		double rho = a * k0 * tau / *(double*)((long)self + 48L);
-		*k = (scale < 2.2204460492503131E-16) ? k0 : (rho / (a * scale));
+		*k = (scale < DoubleEpsilon()) ? k0 : (rho / (a * scale));
 		// Below, x is forced to 0 at -180 and y to 0 at ±90, where sine and cosine would leave
 		// small residues. In the north, longitude 0 gives x = 0 and y = -rho.
 		double normalizedLon = AngleNormalize(lon);
-		double lambda = normalizedLon * 0.017453292519943295;
+		double lambda = normalizedLon * DegreesToRadians();
 		*x = ((normalizedLon == -180.0) ? 0.0 : Math.Sin(lambda)) * rho;
 		double signedRho = northp ? (-rho) : rho;
 		*y = ((Math.Abs(normalizedLon) == 90.0) ? 0.0 : Math.Cos(lambda)) * signedRho;
@@ -3541,8 +3541,8 @@ internal unsafe partial class Module1
 		}
 		while (iteration < 5);
 		int hemisphere = northp ? 1 : -1;
-		*lat = (90.0 - colatitude / 0.017453292519943295) * hemisphere;
-		*lon = Math.Atan2(-x, northp ? (-y) : y) / -0.017453292519943295;
+		*lat = (90.0 - colatitude / DegreesToRadians()) * hemisphere;
+		*lon = Math.Atan2(-x, northp ? (-y) : y) / -DegreesToRadians();
 		double cosResult = Math.Cos(colatitude);
 		double scale = Math.Sin(colatitude) / Math.Sqrt(1.0 - cosResult * cosResult * *(double*)((long)self + 24L));
 		*k = (scale == 0.0) ? (*(double*)((long)self + 56L)) : (rho / (*(double*)self * scale));
