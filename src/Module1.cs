@@ -1082,7 +1082,6 @@ internal unsafe partial class Module1
 
 	internal unsafe static void ConstructCharPointer(CharAllocatorWrapper* self, sbyte** _Ptr, sbyte** source)
 	{
-		sbyte** ptr = _Ptr;
 		bool constructed = false;
 		try
 		{
@@ -1096,7 +1095,7 @@ internal unsafe partial class Module1
 		{
 			if (!constructed)
 			{
-				delete(ptr, _Ptr);
+				delete(_Ptr, _Ptr);
 			}
 		}
 	}
@@ -1131,7 +1130,6 @@ internal unsafe partial class Module1
 
 	internal unsafe static void ConstructWithAllocator(CharAllocator* _Al, sbyte** _Ptr, sbyte** source)
 	{
-		sbyte** ptr = _Ptr;
 		bool constructed = false;
 		try
 		{
@@ -1145,7 +1143,7 @@ internal unsafe partial class Module1
 		{
 			if (!constructed)
 			{
-				delete(ptr, _Ptr);
+				delete(_Ptr, _Ptr);
 			}
 		}
 	}
@@ -1156,7 +1154,6 @@ internal unsafe partial class Module1
 
 	internal unsafe static void ConstructAllocated(CharAllocator* self, sbyte** _Ptr, sbyte** source)
 	{
-		sbyte** ptr = _Ptr;
 		bool constructed = false;
 		try
 		{
@@ -1170,7 +1167,7 @@ internal unsafe partial class Module1
 		{
 			if (!constructed)
 			{
-				delete(ptr, _Ptr);
+				delete(_Ptr, _Ptr);
 			}
 		}
 	}
@@ -1772,10 +1769,7 @@ internal unsafe partial class Module1
 	internal unsafe static void SetDataFormatCode(CSegyFile* self, int value)
 	{
 		*(int*)((long)self + 456L) = value;
-		*(int*)((long)self + 216L) = 4;
-		long field = (long)self + 216L;
-		int bytesPerSample = ((value != 3) ? (*(int*)((long)self + 216L)) : 2);
-		*(int*)field = bytesPerSample;
+		*(int*)((long)self + 216L) = (value != 3) ? 4 : 2;
 	}
 
 	/// <summary>
@@ -2446,7 +2440,6 @@ internal unsafe partial class Module1
 		}
 		else
 		{
-			sbyte** ptr = (sbyte**)self;
 			bool constructed = false;
 			try
 			{
@@ -2460,7 +2453,7 @@ internal unsafe partial class Module1
 			{
 				if (!constructed)
 				{
-					delete(ptr, self);
+					delete(self, self);
 				}
 			}
 			*(int*)_Right = 0;
@@ -2726,7 +2719,6 @@ internal unsafe partial class Module1
 
 	internal unsafe static void ConstructWidePointer(WideCharAllocatorWrapper* self, char** _Ptr, char** source)
 	{
-		char** ptr = _Ptr;
 		bool constructed = false;
 		try
 		{
@@ -2740,7 +2732,7 @@ internal unsafe partial class Module1
 		{
 			if (!constructed)
 			{
-				delete(ptr, _Ptr);
+				delete(_Ptr, _Ptr);
 			}
 		}
 	}
@@ -2836,7 +2828,6 @@ internal unsafe partial class Module1
 
 	internal unsafe static void ConstructWideWithAllocator(WideCharAllocator* _Al, char** _Ptr, char** source)
 	{
-		char** ptr = _Ptr;
 		bool constructed = false;
 		try
 		{
@@ -2850,7 +2841,7 @@ internal unsafe partial class Module1
 		{
 			if (!constructed)
 			{
-				delete(ptr, _Ptr);
+				delete(_Ptr, _Ptr);
 			}
 		}
 	}
@@ -2861,7 +2852,6 @@ internal unsafe partial class Module1
 
 	internal unsafe static void ConstructWideAllocated(WideCharAllocator* self, char** _Ptr, char** source)
 	{
-		char** ptr = _Ptr;
 		bool constructed = false;
 		try
 		{
@@ -2875,7 +2865,7 @@ internal unsafe partial class Module1
 		{
 			if (!constructed)
 			{
-				delete(ptr, _Ptr);
+				delete(_Ptr, _Ptr);
 			}
 		}
 	}
@@ -3817,9 +3807,8 @@ internal unsafe partial class Module1
 	[SecurityCritical]
 	internal unsafe static void FreeGcHandle(ManagedStringRoot* self)
 	{
-		IntPtr value = new IntPtr(*(int*)self);
-		GCHandle gCHandle = (GCHandle)value;
-		gCHandle.Free();
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)self);
+		handle.Free();
 		*(int*)self = 0;
 	}
 
@@ -3827,18 +3816,16 @@ internal unsafe partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static ManagedStringRoot* SetGcHandleTarget(ManagedStringRoot* self, string t)
 	{
-		IntPtr value = new IntPtr(*(int*)self);
-		GCHandle gCHandle = (GCHandle)value;
-		gCHandle.Target = t;
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)self);
+		handle.Target = t;
 		return self;
 	}
 
 	[SecuritySafeCritical]
 	internal unsafe static string GetGcHandleTarget(ManagedStringRoot* self)
 	{
-		IntPtr value = new IntPtr(*(int*)self);
-		GCHandle gCHandle = (GCHandle)value;
-		return (string)gCHandle.Target;
+		GCHandle handle = (GCHandle)new IntPtr(*(int*)self);
+		return (string)handle.Target;
 	}
 
 	[DebuggerStepThrough]
@@ -3847,8 +3834,7 @@ internal unsafe partial class Module1
 	{
 		if (ManagedValueHandle != null)
 		{
-			IntPtr value = new IntPtr(ManagedValueHandle);
-			return GCHandle.FromIntPtr(value);
+			return GCHandle.FromIntPtr(new IntPtr(ManagedValueHandle));
 		}
 		return null;
 	}
